@@ -1,0 +1,25 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Error notice for a database adaption problem; code 1058, shown with details and without
+    /// parameters.
+    /// </summary>
+    internal class DatabaseAdaptionErrorMessage : ErrorMessage
+    {
+        #region methods
+
+        internal DatabaseAdaptionErrorMessage()
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1058;
+            DialogFormat = DialogFormat.Details;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,25 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Error notice for a directory that cannot be found; code 1036, shown with details and without
+    /// parameters.
+    /// </summary>
+    internal class DirectoryNotFoundErrorMessage : ErrorMessage
+    {
+        #region methods
+
+        internal DirectoryNotFoundErrorMessage()
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1036;
+            DialogFormat = DialogFormat.Details;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,25 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Error notice for a project file that cannot be found; code 1042, shown with details and
+    /// without parameters.
+    /// </summary>
+    internal class FileNotFoundErrorMessage : ErrorMessage
+    {
+        #region methods
+
+        internal FileNotFoundErrorMessage()
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1042;
+            DialogFormat = DialogFormat.Details;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,21 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Info notice for usage searching; the given text is its only parameter.
+    /// </summary>
+    internal class FindUsagesMessage : InfoMessage
+    {
+        internal FindUsagesMessage(string text)
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1067;
+            DialogFormat = DialogFormat.Details;
+            AddParameter(text);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Error shown when an object cannot be fetched from the pool; carries the log file path as a
+    /// link.
+    /// </summary>
+    internal class GetObjectFromPoolFailedErrorMessage : ErrorMessage
+    {
+        #region methods
+
+        internal GetObjectFromPoolFailedErrorMessage()
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1031;
+            DialogFormat = DialogFormat.Details;
+            var logFilePath = MessageForwarder.LogFilePath;
+            // The path is passed twice: once as visible text, once encoded as a "url" link target.
+            var addParameter = MessageForwarder.EncodeParameterLinkInfo("url", logFilePath);
+            AddParameter(logFilePath, addParameter);
+        }
+
+        #endregion
+    }
+}

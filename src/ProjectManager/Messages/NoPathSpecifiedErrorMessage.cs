@@ -1,0 +1,25 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Error notice for a missing path; code 1044, shown with details and without parameters, so
+    /// text needs none.
+    /// </summary>
+    internal class NoPathSpecifiedErrorMessage : ErrorMessage
+    {
+        #region methods
+
+        internal NoPathSpecifiedErrorMessage()
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1044;
+            DialogFormat = DialogFormat.Details;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,25 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Info notice for an empty path when opening a project; it takes no parameters, so its text
+    /// must need none.
+    /// </summary>
+    internal class OpenPathIsEmptyInfoMessage : InfoMessage
+    {
+        #region methods
+
+        internal OpenPathIsEmptyInfoMessage()
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1022;
+            DialogFormat = DialogFormat.Details;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,24 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Info notice for opening a project; it takes no parameters, so its text must need none.
+    /// </summary>
+    internal class OpeningProjectInfoMessage : InfoMessage
+    {
+        #region methods
+
+        internal OpeningProjectInfoMessage()
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1006;
+            DialogFormat = DialogFormat.Details;
+        }
+
+        #endregion
+    }
+}

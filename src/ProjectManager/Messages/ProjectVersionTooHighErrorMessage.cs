@@ -1,0 +1,25 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Error notice for a project version higher than supported; code 1035, shown with details and
+    /// without parameters.
+    /// </summary>
+    internal class ProjectVersionTooHighErrorMessage : ErrorMessage
+    {
+        #region methods
+
+        internal ProjectVersionTooHighErrorMessage()
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1035;
+            DialogFormat = DialogFormat.Details;
+        }
+
+        #endregion
+    }
+}

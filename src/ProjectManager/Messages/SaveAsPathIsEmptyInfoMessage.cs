@@ -1,0 +1,24 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Info notice for an empty Save As path; unlike its siblings, its constructor is public.
+    /// </summary>
+    internal class SaveAsPathIsEmptyInfoMessage : InfoMessage
+    {
+        #region methods
+
+        public SaveAsPathIsEmptyInfoMessage()
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1023;
+            DialogFormat = DialogFormat.Details;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,29 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Error shown when Save As fails; it carries the log file path as its one parameter, shown as
+    /// a link.
+    /// </summary>
+    internal class SavingProjectAsFailedErrorMessage : ErrorMessage
+    {
+        #region methods
+
+        internal SavingProjectAsFailedErrorMessage()
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1024;
+            DialogFormat = DialogFormat.Details;
+            var logFilePath = MessageForwarder.LogFilePath;
+            // The path is passed twice: once as visible text, once encoded as a "url" link target.
+            var addParameter = MessageForwarder.EncodeParameterLinkInfo("url", logFilePath);
+            AddParameter(logFilePath, addParameter);
+        }
+
+        #endregion
+    }
+}

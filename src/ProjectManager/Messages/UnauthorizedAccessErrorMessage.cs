@@ -1,0 +1,25 @@
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
+
+namespace torneTec.SystemDesk.Components.ProjectManager.Messages
+{
+    /// <summary>
+    /// Error notice for denied file or folder access; code 1046, shown with details and without
+    /// parameters.
+    /// </summary>
+    internal class UnauthorizedAccessErrorMessage : ErrorMessage
+    {
+        #region methods
+
+        internal UnauthorizedAccessErrorMessage()
+        {
+            ModuleName = "Project Manager";
+            MainModuleNumber = 93;
+            SubModuleNumber = 100;
+            MessageCode = 1046;
+            DialogFormat = DialogFormat.Details;
+        }
+
+        #endregion
+    }
+}
