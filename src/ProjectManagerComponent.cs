@@ -459,8 +459,8 @@ namespace torneTec.SystemDesk.Components
              // later put it back.
              lastCurrentDirectory = System.Environment.CurrentDirectory;
 
-             //set CurrentDirectory to safe harbour
-             System.Environment.CurrentDirectory = "C:\\";
+             //set CurrentDirectory to safe harbour: the root of the current directory
+             System.Environment.CurrentDirectory = Path.GetPathRoot(lastCurrentDirectory);
             
              Application.DoEvents();
              base.ProjectClosedInternal();             

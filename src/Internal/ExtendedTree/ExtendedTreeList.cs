@@ -12,7 +12,6 @@ using DevExpress.XtraTreeList.Nodes;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
-using torneTec.SystemDesk.Core.System;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
 using System.Drawing.Text;
 

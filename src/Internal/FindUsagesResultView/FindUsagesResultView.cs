@@ -6,22 +6,14 @@ using System.Windows.Forms;
 using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
 
-using torneTec.SystemDesk.Core.ReferenceValue;
-using torneTec.SystemDesk.Core.RunTime;
-using torneTec.SystemDesk.Core.System;
-using torneTec.SystemDesk.Core.Texts;
-using torneTec.SystemDesk.Entities.EntityFoundation.Core.System;
 
 using torneTec.SystemDesk.Entities;
 
-using torneTec.Common.MessageHandler.MessageService;
 using torneTec.SystemDesk.Components.ProjectManager.Messages;
 using torneTec.SystemDesk.Libraries.Forms;
-using torneTec.SystemDesk.Components.ProjectManager.Internal.UserToolkit;
 using torneTec.SystemDesk.Entities.EntityFoundation;
 using torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl;
 using torneTec.SystemDesk.Components.Pool;
-using torneTec.SystemDesk.Entities.EntityFoundation.Core.Instances;
 using torneTec.SystemDesk.Components.Pool.Exceptions;
 
 

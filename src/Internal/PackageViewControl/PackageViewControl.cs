@@ -7,24 +7,17 @@ using System.Windows.Forms;
 using System.Collections;
 
 using torneTec.SystemDesk.Core;
-using torneTec.SystemDesk.LMCouple.Utility;
 using torneTec.SystemDesk.Entities.EntityFoundation.TreeNodes;
 using torneTec.SystemDesk.Libraries.Forms;
 using torneTec.SystemDesk.Entities;
 using torneTec.SystemDesk.Entities.Projects.TreeNodes;
-using torneTec.SystemDesk.Entities.DiagramPackage.TreeNodes;
 using torneTec.SystemDesk.Entities.PackageView.TreeNodes;
-using torneTec.SystemDesk.Entities.Implementation;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
 using torneTec.SystemDesk.Components.Properties;
 using torneTec.SystemDesk.Components.ProjectManager.Messages;
-using torneTec.SystemDesk.Entities.StlScriptImplementation;
 using torneTec.SystemDesk.Components.Internal.ExtendedTree;
 using DevExpress.XtraTreeList.Nodes;
-using torneTec.Common.MessageHandler.MessageService;
 using torneTec.SystemDesk.Components.ProjectManager.Internal;
-using torneTec.Common.MessageHandler.MessageService.Collector;
-using torneTec.Common.MessageHandler.MessageService.SenderInformation;
 
 
 namespace torneTec.SystemDesk.Components.Internal.PackageViewControl

@@ -29,7 +29,7 @@ namespace torneTec.SystemDesk.Components.Internal.TreeViewSearch
         /// The result control inside resultViewWindow; StartSearchingInPool writes into it, so it
         /// has to be set before any search starts.
         /// </summary>
-        private ProjectManagerResultView resultViewControl = null;
+        private FindUsagesResultView.FindUsagesResultView resultViewControl = null;
 
         /// <summary>
         /// The toolbar button is disabled here and enabled again in TreeViewSearch_FormClosed, so
@@ -148,7 +148,7 @@ namespace torneTec.SystemDesk.Components.Internal.TreeViewSearch
                     // added in the creation branch below.
                     if (resultViewWindow != null)
                     {
-                        resultViewControl = (ProjectManagerResultView)resultViewWindow.Content.Controls[0];
+                        resultViewControl = (FindUsagesResultView.FindUsagesResultView)resultViewWindow.Content.Controls[0];
                         if (resultViewControl != null)
                         {
                             resultViewWindow.Caption = string.Format(Properties.Resources.ProjectManagerResultViewCaption, textBoxSearchCriterium.Text);
@@ -173,7 +173,7 @@ namespace torneTec.SystemDesk.Components.Internal.TreeViewSearch
                     // every search.
                     resultViewWindow = treeViewControlClass.BarKeeperConnection.Windows.Create("ProjectManagerResultView", string.Format(Properties.Resources.ProjectManagerResultViewCaption, textBoxSearchCriterium.Text), DockingState.Floating, false);
                     // Create instance of result view control.
-                    resultViewControl = new ProjectManagerResultView(treeViewControlClass);
+                    resultViewControl = new FindUsagesResultView.FindUsagesResultView(treeViewControlClass);
                     // Dock it fill.
                     resultViewControl.Dock = DockStyle.Fill;
 

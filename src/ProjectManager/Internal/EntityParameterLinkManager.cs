@@ -8,7 +8,6 @@ using torneTec.SystemDesk.Components.Properties;
 using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.Core.Internal;
 using torneTec.SystemDesk.Core.Messages;
-using torneTec.SystemDesk.Core.Special;
 using torneTec.SystemDesk.Entities.EntityFoundation;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
 using torneTec.SystemDesk.Entities.Projects;

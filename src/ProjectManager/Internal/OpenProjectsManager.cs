@@ -3,7 +3,6 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
   using torneTec;
   using torneTec.Common.MessageHandler;
   using torneTec.SystemDesk.Components;
-  using torneTec.SystemDesk.Components.AutomationHost;
   using torneTec.SystemDesk.Components.Pool;
   using torneTec.SystemDesk.Components.Pool.Exceptions;
   using torneTec.SystemDesk.Components.ProjectManager.Messages;
@@ -14,7 +13,6 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
   using torneTec.SystemDesk.Core.Logging;
   using torneTec.SystemDesk.Core.Messages;
   using torneTec.SystemDesk.Entities;
-  using torneTec.SystemDesk.Entities.CoreInternal;
   using torneTec.SystemDesk.Entities.EntityFoundation;
   using torneTec.SystemDesk.Entities.EntityFoundation.Core;
   using torneTec.SystemDesk.Entities.EntityFoundation.TreeNodes;

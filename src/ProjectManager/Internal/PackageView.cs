@@ -562,7 +562,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 					msg += "-> dragged Data: " + e.Data.ToString();
 					msg += "-> exception: " + ex.ToString();
 
-					new Messages.ErrorMessage(
+					new Core.Messages.ErrorMessage(
 						 DialogFormat.LocalizedDialog,
 						 msg
 					)
@@ -645,7 +645,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 					msg += "-> dragged Data: " + e.Data.ToString();
 					msg += "-> exception: " + ex.ToString();
 
-					new Messages.ErrorMessage(
+					new Core.Messages.ErrorMessage(
 						 DialogFormat.LocalizedDialog,
 						 msg
 					)
@@ -686,7 +686,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 					msg += "-> dragged Data: " + e.Data.ToString();
 					msg += "-> exception: " + ex.ToString();
 
-					new Messages.ErrorMessage(
+					new Core.Messages.ErrorMessage(
 						DialogFormat.LocalizedDialog,
 						msg
 					)
