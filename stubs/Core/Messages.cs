@@ -181,6 +181,7 @@ namespace torneTec.SystemDesk.Core
                     button.Click += (s, e) => { DialogResult = (DialogResultCode)((Button)s).Tag; form.Close(); };
                     panel.Controls.Add(button);
                     if (code == defaultButton || (defaultButton == DialogResultCode.None && code == buttons[0])) form.AcceptButton = button;
+                    if (code == DialogResultCode.Cancel) form.CancelButton = button;
                 }
                 form.Controls.Add(panel);
                 form.Shown += (s, e) => ((Button)form.AcceptButton)?.Focus();
