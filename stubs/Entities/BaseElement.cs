@@ -76,7 +76,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
 
     public abstract class BaseElement : IBaseElement, INotifyPropertyChanged
     {
-        private readonly List<BaseElement> children = new List<BaseElement>();
+        private List<BaseElement> children = new List<BaseElement>();
 
         /// <summary>The pool of the open project.</summary>
         public static IPoolProject Pool { get; set; }
@@ -145,8 +145,7 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
             copy.Owner = null;
             copy.PropertyChanged = null;
             var copiedChildren = children.Select(child => child.DeepCopy()).ToList();
-            copy.GetType().GetField("children", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(copy, new List<BaseElement>());
+            copy.children = new List<BaseElement>();
             foreach (BaseElement child in copiedChildren) child.TrySetOwner(copy);
             return copy;
         }

@@ -57,7 +57,14 @@ namespace torneTec.SystemDesk.Core
         internal bool IsContext { get; }
         public string Name { get; }
         public object Tag { get; set; }
-        public event EventHandler PrimaryEventHandler;
+        private EventHandler handlers;
+
+        /// <summary>A context command acts for one context at a time: the handler connected last.</summary>
+        public event EventHandler PrimaryEventHandler
+        {
+            add => handlers = IsContext ? value : handlers + value;
+            remove => handlers -= value;
+        }
 
         public bool Enabled
         {
@@ -69,7 +76,7 @@ namespace torneTec.SystemDesk.Core
             }
         }
 
-        public void CallPrimaryEventHandler(EventArgs e) => PrimaryEventHandler?.Invoke(this, e);
+        public void CallPrimaryEventHandler(EventArgs e) => handlers?.Invoke(this, e);
 
         internal ToolStripMenuItem CreateMenuItem(string name)
         {

@@ -201,12 +201,12 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal DeleteLibraryElementWarningMessage()
             : base()
         {
-            // OkCancel lets the user stop the deletion; this is a warning that expects a decision.
+            // YesNo lets the user stop the deletion; only Yes deletes.
             this.ModuleName = "Project Manager";
             this.MainModuleNumber = 93;
             this.SubModuleNumber = 100;
             this.MessageCode = 1066;
-            this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.OkCancel;
+            this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.YesNo;
         }
     }
 
