@@ -4,7 +4,7 @@ using torneTec.SystemDesk.Core.Messages;
 namespace torneTec.SystemDesk.Components.ProjectManager.Messages
 {
     /// <summary>
-    /// Question asking whether to synchronize all values; only Yes and No are offered, no Cancel.
+    /// Question asking whether to synchronize all values; OK goes ahead, Cancel stops.
     /// </summary>
     internal class SynchronizeAllMessage : QuestionMessage
     {
@@ -16,7 +16,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             MainModuleNumber = 93;
             SubModuleNumber = 100;
             MessageCode = 1062;
-            DialogFormat = DialogFormat.YesNo;
+            DialogFormat = DialogFormat.OkCancel;
         }
 
         #endregion
