@@ -214,15 +214,19 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
 
         private IBarKeeper BarKeeper => (TreeList?.Tag as IServiceProvider)?.GetService(typeof(IBarKeeper)) as IBarKeeper;
 
+        /// <summary>The node's commands under the names its view looks up: the Project Explorer uses the
+        /// Edit commands, the Package View commands named after its tree.</summary>
         private IEnumerable<(string name, string caption, Keys keys, EventHandler handler, bool enabled)> Commands()
         {
             string tree = TreeList?.Name;
+            string edit = ShowsPackages ? "{0}GuiCommand_" + tree : "Edit{0}GuiCommand";
             yield return ("RenameGuiCommand_" + tree, "Rename", Keys.F2, Rename, CanRename);
-            if (this is IObjectReferenceTreeNode) yield return ("RemoveGuiCommand_" + tree, "Remove", Keys.Delete, InvokeDeleteEventHandler, CanDelete);
-            else yield return ("EditDeleteGuiCommand", "Delete", Keys.Delete | Keys.Shift, InvokeDeleteEventHandler, CanDelete);
-            yield return ("EditCutGuiCommand", "Cut", Keys.X | Keys.Control, Cut, CanCut);
-            yield return ("EditCopyGuiCommand", "Copy", Keys.C | Keys.Control, Copy, CanCopy);
-            yield return ("EditPasteGuiCommand", "Paste", Keys.V | Keys.Control, Paste, CanPaste);
+            if (this is IObjectReferenceTreeNode)
+                yield return (ShowsPackages ? "RemoveGuiCommand" + tree : "RemoveGuiCommand_" + tree, "Remove", Keys.Delete, InvokeDeleteEventHandler, CanDelete);
+            else yield return (string.Format(edit, "Delete"), "Delete", Keys.Delete | Keys.Shift, InvokeDeleteEventHandler, CanDelete);
+            yield return (string.Format(edit, "Cut"), "Cut", Keys.X | Keys.Control, Cut, CanCut);
+            yield return (string.Format(edit, "Copy"), "Copy", Keys.C | Keys.Control, Copy, CanCopy);
+            yield return (string.Format(edit, "Paste"), "Paste", Keys.V | Keys.Control, Paste, CanPaste);
             yield return ("PropertiesGuiCommand", "Properties", Keys.Return | Keys.Alt, ShowProperties, Entity != null);
         }
 
