@@ -1626,6 +1626,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
                 {
                     if (false == systemValue.IsSystemValueInSync)
                     {
+                        new SynchronizeInfo(Properties.Resources.SynchronizingText, systemValue).Submit();
                         systemValue.SynchronizeValueLayer();
                     }
                 }
