@@ -29,6 +29,7 @@ namespace ProjectManager.Tests
             CommandLineManager.Project = string.Empty;
             MessageForwarder.PresetAnswers = Answers;
             MessageForwarder.Submitted += OnSubmitted;
+            ResetLinkManager();
             Host = new HostApplication();
             Host.Start();
             if (show) Show();
@@ -56,6 +57,14 @@ namespace ProjectManager.Tests
         public bool Submitted(string typeName) => submitted.Any(message => message.GetType().Name == typeName);
 
         private void OnSubmitted(RawMessage message, int depth) => submitted.Add(message);
+
+        /// <summary>The component registers its entity link manager once a process; each test host registers its own.</summary>
+        private static void ResetLinkManager()
+        {
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            typeof(torneTec.SystemDesk.Components.ProjectManager.Internal.EntityParameterLinkManager).GetField("self", flags).SetValue(null, null);
+            ((System.Collections.IList)typeof(MessageForwarder).GetField("linkManagers", flags).GetValue(null)).Clear();
+        }
 
         public void Dispose()
         {

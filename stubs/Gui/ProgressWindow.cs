@@ -48,7 +48,7 @@ namespace torneTec.SystemDesk.Libraries.Forms
             label.Visible = !string.IsNullOrEmpty(label.Text);
         }
 
-        public void DisableCancel() => cancel.Enabled = false;
+        public void DisableCancel() => cancel.Visible = false;
 
         /// <summary>Ends the window from any thread, whether it is shown yet or not.</summary>
         public void SaveEnd() => ended = true;
