@@ -48,7 +48,7 @@ namespace ProjectManager.Tests
                 ProjectExplorerTests.Select(tree, ProjectExplorerTests.Node(tree, "demo/Library/Types/Unused"));
                 test.Command("FindUsagesGuiCommand").CallPrimaryEventHandler(EventArgs.Empty);
                 Assert.True(test.Submitted("FindUsagesMessage"));
-                Assert.Single(test.Host.BarKeeper.Windows.Values.Where(window => window.Name.StartsWith("FindUsagesResultViewWindow_")));
+                Assert.Single(test.Host.BarKeeper.Windows.Values, window => window.Name.StartsWith("FindUsagesResultViewWindow_"));
             }
         }
 
