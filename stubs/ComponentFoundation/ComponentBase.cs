@@ -46,25 +46,14 @@ namespace torneTec.SystemDesk.ComponentFoundation
     /// </summary>
     public abstract class ComponentBase
     {
-        private readonly List<MultiPort> multiPorts = new List<MultiPort>();
-
         protected ComponentBase()
         {
             ApplicationStateManager.GetInstance().ProjectStateChanged += OnProjectStateChanged;
         }
 
-        public IList<MultiPort> MultiPorts => multiPorts;
-
-        public MultiPort GetMultiPort(string name) => multiPorts.FirstOrDefault(port => port.Name == name);
-
         protected T CreateIncludedComponentPart<T>() where T : new() => new T();
 
-        protected MultiPort CreateMultiPort(string name, string owner, string interfaceName)
-        {
-            var port = new MultiPort(name, owner, interfaceName);
-            multiPorts.Add(port);
-            return port;
-        }
+        protected MultiPort CreateMultiPort(string name, string owner, string interfaceName) => new MultiPort(name, owner, interfaceName);
 
         protected MultiPort CreateMultiPort(string name, string owner, Type interfaceType) => CreateMultiPort(name, owner, interfaceType.Name);
 

@@ -39,8 +39,9 @@ namespace torneTec.SystemDesk.Entities.Projects
 
         public static event EventHandler ProjectStateChangedEventHandler;
 
-        public event EventHandler UpdateStarted;
-        public event EventHandler UpdateEnded;
+        /// <summary>A deep update of many elements; nothing in this model makes one.</summary>
+        public event EventHandler UpdateStarted { add { } remove { } }
+        public event EventHandler UpdateEnded { add { } remove { } }
 
         /// <summary>The project file, a full path.</summary>
         public string File
@@ -76,10 +77,6 @@ namespace torneTec.SystemDesk.Entities.Projects
 
         public ElementCheckResult CheckSetFile(string newFile) =>
             string.IsNullOrWhiteSpace(newFile) ? ElementCheckResult.Refused("The project file must not be empty.") : ElementCheckResult.Ok;
-
-        /// <summary>Frames a change of many elements, so that views update once.</summary>
-        public void BeginDeepUpdate() => UpdateStarted?.Invoke(this, EventArgs.Empty);
-        public void EndDeepUpdate() => UpdateEnded?.Invoke(this, EventArgs.Empty);
     }
 
     public class ProjectLibrary : NamedEntity { }

@@ -452,20 +452,16 @@ namespace torneTec.SystemDesk.Entities.Projects.Clipboard
 
         public static bool HasData => data.Count > 0;
 
-        public static bool LastWasCut { get; private set; }
-
         public static IList<IBaseElement> GetClipboardData() => data.ToList();
 
         public static void SetClipboardDataFromCut(List<IBaseElement> elements)
         {
             data = elements.ToList();
-            LastWasCut = true;
         }
 
         public static void SetClipboardDataFromCopy(List<IBaseElement> elements)
         {
             data = elements.ToList();
-            LastWasCut = false;
         }
 
         public static void ClearClipboardData() => data.Clear();
