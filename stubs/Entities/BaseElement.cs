@@ -84,17 +84,22 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
         protected BaseElement() => Id = Guid.NewGuid();
 
         public Guid Id { get; set; }
+        [Browsable(false)]
         public BaseElement Owner { get; private set; }
+        [Browsable(false)]
         public bool IsDeleted { get; private set; }
+        [Browsable(false)]
         public IList<BaseElement> Children => children.ToArray();
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        [Browsable(false)]
         public IEnumerable<StringAttribute> CustomStringAttributes => children.OfType<StringAttribute>().ToArray();
 
         public static Image DefaultImageOfElement<T>() => new Bitmap(16, 16);
 
         /// <summary>The project this element belongs to, if any.</summary>
+        [Browsable(false)]
         public Project Project => this as Project ?? Owner?.Project;
 
         /// <summary>Moves the element under a new owner (null takes it out of the tree).</summary>
@@ -189,9 +194,12 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
             set => Set(ref longName, value, "LongName");
         }
 
+        [Browsable(false)]
         public bool IsFaulty => IsDeleted;
 
+        [Browsable(false)]
         public PackageGroup PackageGroup => Project?.Descendants().OfType<PackageGroup>().FirstOrDefault(group => group.Elements.Contains(this));
+        [Browsable(false)]
         public bool IsBrowsableEntity => true;
         public object GetVisibleEntity() => this;
 
