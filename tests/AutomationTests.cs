@@ -44,6 +44,7 @@ namespace ProjectManager.Tests
                 CommandLineManager.BatchMode = true;
                 Assert.Throws<InvalidOperationException>(() => projects.NewByAutomation("", true));
                 Assert.Throws<InvalidOperationException>(() => projects.OpenByAutomation(""));
+                Assert.Throws<InvalidOperationException>(() => projects.CloseByAutomation(null, false));
             }
         }
     }

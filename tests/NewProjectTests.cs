@@ -14,10 +14,13 @@ namespace ProjectManager.Tests
         {
             using (var test = new TestHost())
             {
-                var project = test.ProjectManager.CreateProject(test.PathOf("demo.sdp"));
+                Directory.CreateDirectory(test.PathOf("sub"));
+                var project = test.ProjectManager.CreateProject(test.PathOf("sub/demo.sdp"));
 
                 Assert.Same(project, test.ProjectManager.ActiveProject());
-                Assert.True(File.Exists(test.PathOf("demo.sdp")));
+                Assert.True(File.Exists(test.PathOf("sub/demo.sdp")));
+                Assert.False(File.Exists(test.PathOf("demo.sdp")));
+                Assert.Equal(test.PathOf("sub/demo.sdp"), project.File);
                 Assert.Equal("demo", project.Name);
                 Assert.Equal("root", project.RootPackage.Name);
                 var explorer = TreeOf(test, "Project Explorer");

@@ -21,10 +21,11 @@ namespace ProjectManager.Tests
                 group.TrySetOwner(project.RootPackage);
                 foreach (BaseElement element in project.RootPackage.Children.OfType<LibraryElement>()) group.AddElementToPackageGroup(element);
                 TreeList tree = NewProjectTests.TreeOf(test, "Package View");
-                ProjectExplorerTests.Node(tree, "root").Expanded = true;
-                ProjectExplorerTests.Node(tree, "root/Group").Expanded = true;
-                var alpha = ProjectExplorerTests.Node(tree, "root/Group/Alpha");
-                var beta = ProjectExplorerTests.Node(tree, "root/Group/Beta");
+                test.ProjectManager.Projects.SelectPackageGroupReferenceInPackageView(group);
+                Assert.Same(group, ((EntityTreeNodeBase)tree.FocusedNode).Entity);
+                ProjectExplorerTests.Node(tree, "demo/root/Group").Expanded = true;
+                var alpha = ProjectExplorerTests.Node(tree, "demo/root/Alpha");
+                var beta = ProjectExplorerTests.Node(tree, "demo/root/Beta");
 
                 ProjectExplorerTests.Select(tree, alpha);
                 var grid = test.Host.BarKeeper.Windows.Values.Single(window => window.Name == "Property Inspector").Content.Controls.OfType<PropertyGrid>().Single();
@@ -33,7 +34,7 @@ namespace ProjectManager.Tests
                 ProjectExplorerTests.Select(tree, alpha, beta);
                 test.Command("RemoveGuiCommand" + tree.Name).CallPrimaryEventHandler(EventArgs.Empty);
                 Assert.Empty(group.Elements);
-                Assert.Empty(ProjectExplorerTests.Node(tree, "root/Group").Nodes.Cast<object>());
+                Assert.Empty(ProjectExplorerTests.Node(tree, "demo/root/Group").Nodes.Cast<object>());
                 Assert.Equal(2, project.RootPackage.Children.OfType<LibraryElement>().Count());
             }
         }

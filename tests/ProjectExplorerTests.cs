@@ -1,8 +1,11 @@
 using System;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
+using torneTec.SystemDesk.Components.Internal.ExtendedTree;
 using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
 using torneTec.SystemDesk.Entities.EntityFoundation.TypedElements;
@@ -29,6 +32,18 @@ namespace ProjectManager.Tests
 
         internal static void Click(Control control, string buttonName) =>
             control.Controls.OfType<ToolStrip>().SelectMany(strip => strip.Items.Cast<ToolStripItem>()).Single(item => item.Name == buttonName).PerformClick();
+
+        /// <summary>Drops the selected nodes on a node through the tree's DragDrop handlers.</summary>
+        private static void Drop(TreeList tree, TreeListNode target)
+        {
+            var data = new DataObject();
+            data.SetData("Dragged items", tree.Selection.Cast<EntityTreeNodeBase>().ToArray());
+            Point at = Enumerable.Range(0, tree.ClientSize.Height).SelectMany(y => Enumerable.Range(0, tree.ClientSize.Width / 4).Select(x => new Point(4 * x, y)))
+                .First(point => ((ExtendedTreeList)tree).GetNodeAt(point) == target);
+            at = tree.PointToScreen(at);
+            var args = new DragEventArgs(data, 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move);
+            typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { args });
+        }
 
         private static string[] Names(BaseElement owner) => owner.Children.OfType<NamedEntity>().Select(e => e.Name).ToArray();
 
@@ -65,6 +80,13 @@ namespace ProjectManager.Tests
                 test.Command("EditDeleteGuiCommand").CallPrimaryEventHandler(EventArgs.Empty);
                 Assert.Equal(new[] { "First", "Beta1" }, Names(project.RootPackage));
                 Assert.True(Project.IsProjectDirty);
+
+                new Package { Name = "Pkg" }.TrySetOwner(project.RootPackage);
+                Select(tree, Node(tree, "demo/root/First"));
+                Drop(tree, Node(tree, "demo/root/Pkg"));
+                Assert.Equal(new[] { "Beta1", "Pkg" }, Names(project.RootPackage));
+                Assert.Equal(new[] { "Beta1", "Pkg" }, Node(tree, "demo/root").Nodes.Cast<EntityTreeNodeBase>().Select(node => node.Text));
+                Assert.NotNull(Node(tree, "demo/root/Pkg/First"));
             }
         }
 

@@ -38,6 +38,7 @@ namespace ProjectManager.Tests
 
                 Assert.True(test.ProjectManager.Projects.SaveAs(project, test.PathOf("copy"), true));
                 Assert.Equal(test.PathOf("copy.sdp"), project.File);
+                Assert.Contains("copy.sdp", test.Host.BarKeeper.ApplicationWindow.Caption);
                 Assert.Contains("Renamed", File.ReadAllText(test.PathOf("copy.sdp")));
             }
         }

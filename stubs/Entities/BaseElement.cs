@@ -107,9 +107,11 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
         {
             for (BaseElement up = newOwner; up != null; up = up.Owner)
                 if (up == this) return ElementCheckResult.Refused("An element can't be owned by itself or its children.");
-            Owner?.children.Remove(this);
+            BaseElement oldOwner = Owner;
+            oldOwner?.children.Remove(this);
             Owner = newOwner;
             newOwner?.children.Add(this);
+            oldOwner?.Changed("Children");
             (newOwner ?? this).Changed("Children");
             return ElementCheckResult.Ok;
         }

@@ -47,7 +47,7 @@ namespace torneTec.SystemDesk.Entities.Projects
         public string File
         {
             get => file;
-            set => file = string.IsNullOrEmpty(value) ? string.Empty : System.IO.Path.GetFullPath(value);
+            set => Set(ref file, string.IsNullOrEmpty(value) ? string.Empty : System.IO.Path.GetFullPath(value), "File");
         }
 
         public string ProjectFile => File;
@@ -95,7 +95,9 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
     /// <summary>Lists elements of the project (they stay where they are owned).</summary>
     public class PackageGroup : NamedEntity
     {
-        public List<BaseElement> Elements { get; } = new List<BaseElement>();
+        private List<BaseElement> elements = new List<BaseElement>();
+
+        public List<BaseElement> Elements => elements;
 
         public bool AllowsRemove { get; set; } = true;
 
@@ -116,6 +118,21 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
         public void RemoveElementFromPackageGroup(IPackageElement element)
         {
             if (Elements.Remove((BaseElement)element)) Changed("Elements");
+        }
+
+        /// <summary>Orders the listed elements by name.</summary>
+        public void SortElements()
+        {
+            elements.Sort((a, b) => StringComparer.OrdinalIgnoreCase.Compare((a as INamedEntity)?.Name, (b as INamedEntity)?.Name));
+            Changed("Elements");
+        }
+
+        /// <summary>The copy lists the same elements in a list of its own.</summary>
+        public override BaseElement DeepCopy()
+        {
+            var copy = (PackageGroup)base.DeepCopy();
+            copy.elements = new List<BaseElement>(elements);
+            return copy;
         }
     }
 }

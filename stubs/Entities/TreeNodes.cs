@@ -113,8 +113,8 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
         public virtual object ContextObject => Entity;
         public string Text => (Entity as INamedEntity)?.Name ?? Entity?.GetType().Name ?? string.Empty;
 
-        /// <summary>The texts of the nodes from the top down, separated by '\'.</summary>
-        public string Path => ParentNode is EntityTreeNodeBase parent ? parent.Path + "\\" + Text : Text;
+        /// <summary>The qualified name of the node's element, separated by '\'.</summary>
+        public string Path => (Entity as INamedEntity)?.VisibleQualifiedName.FullPath.Replace('/', '\\') ?? Text;
 
 
         public bool BlockEditing => Entity == null || Entity.IsDeleted;
@@ -369,13 +369,15 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
         #region sorting
 
         public ISortableTreeNode Parent => ParentNode as ISortableTreeNode;
-        public bool AreChildsSortable => Entity != null && !ShowsPackages && Entity.Children.Count > 1;
+        public bool AreChildsSortable => Entity != null && !(this is IObjectReferenceTreeNode) && ChildElements.Count() > 1;
         public bool AreChildsSorted => childsSorted;
 
         public void SetChildsSorted(bool sorted)
         {
             childsSorted = sorted;
-            if (sorted && Entity != null) Entity.SortChildren();
+            if (!sorted || Entity == null) return;
+            if (ShowsPackages && Entity is PackageGroup group) group.SortElements();
+            else Entity.SortChildren();
         }
 
         public void MoveUp() => Move(-1);

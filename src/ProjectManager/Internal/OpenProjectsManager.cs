@@ -524,17 +524,17 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
             #region Creating the new project
             // The pool creates the project file before the Project object exists. A
             // PoolNewProjectFailedException from here leads to the handler below.
-            this.rpPool.CreateProject(projectFileName, null);
+            this.rpPool.CreateProject(projectFileFullName, null);
 
             this.Active = new Project(projectName);
 
             // A failed file or name check only reports the problem. The project object stays
             // active, and under batch automation the report becomes an exception.
-            ElementCheckResult resultSetFile = this.Active.CheckSetFile(projectFileName);
+            ElementCheckResult resultSetFile = this.Active.CheckSetFile(projectFileFullName);
             if (resultSetFile == true)
             {
               // Allgemein Ok, dann File setzen
-              this.Active.File = projectFileName;
+              this.Active.File = projectFileFullName;
             }
             else
             {
@@ -1876,8 +1876,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
     /// </summary>
     public bool Close(Project toClose)
     {
-      string strProjectFileName = toClose.ProjectFile;
-      string strFilePath = toClose.File;
+      string strProjectFileName = toClose?.ProjectFile;
+      string strFilePath = toClose?.File;
 
       using (torneTec.SystemDesk.Core.Logging.LoggingMonitor.GetInstance<PerformanceLoggingMonitor>("Projekt schliessen, manuell (" + strProjectFileName + ")"))
       {
@@ -1917,16 +1917,17 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
     /// </summary>
     public bool CloseByAutomation(Project toClose, bool saveChanges)
     {
-      string strProjectFileName = toClose.ProjectFile;
-      string strFilePath = toClose.File;
+      string strProjectFileName = toClose?.ProjectFile;
+      string strFilePath = toClose?.File;
 
       using (torneTec.SystemDesk.Core.Logging.LoggingMonitor.GetInstance<PerformanceLoggingMonitor>("Projekt schliessen, Automation (" + strProjectFileName + ")"))
       {
-        // The result of InternalClose is not used here. This method always returns true and always
-        // runs the folder cleanup.
+        // The result of InternalClose is not used here. This method always returns true and runs
+        // the folder cleanup for every project it was given.
         this.InternalClose(toClose, false, saveChanges);
 
-        DeleteProjectFolderWithoutProjectSDP(strProjectFileName, strFilePath);
+        if (toClose != null)
+          DeleteProjectFolderWithoutProjectSDP(strProjectFileName, strFilePath);
 
         return true;
       }
@@ -2270,12 +2271,12 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
     private FileInfo NewProjectNameSuggestion()
     {
       DirectoryInfo d = new DirectoryInfo(Environment.CurrentDirectory);
-      FileInfo projectFile = new FileInfo(d.FullName + @"\" + Properties.Resources.DefaultNewProjectName + "." + projectFileExtention);
+      FileInfo projectFile = new FileInfo(Path.Combine(d.FullName, Properties.Resources.DefaultNewProjectName + "." + projectFileExtention));
       int count = 0;
       while (projectFile.Exists == true)
       {
         ++count;
-        projectFile = new FileInfo(d.FullName + @"\" + Properties.Resources.DefaultNewProjectName + count.ToString() + "." + projectFileExtention);
+        projectFile = new FileInfo(Path.Combine(d.FullName, Properties.Resources.DefaultNewProjectName + count.ToString() + "." + projectFileExtention));
       }
       return projectFile;
     }
