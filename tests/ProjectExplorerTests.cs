@@ -82,11 +82,11 @@ namespace ProjectManager.Tests
                 Assert.True(Project.IsProjectDirty);
 
                 new Package { Name = "Pkg" }.TrySetOwner(project.RootPackage);
-                Select(tree, Node(tree, "demo/root/First"));
+                Select(tree, Node(tree, "demo/root/First"), Node(tree, "demo/root/Beta1"));
                 Drop(tree, Node(tree, "demo/root/Pkg"));
-                Assert.Equal(new[] { "Beta1", "Pkg" }, Names(project.RootPackage));
-                Assert.Equal(new[] { "Beta1", "Pkg" }, Node(tree, "demo/root").Nodes.Cast<EntityTreeNodeBase>().Select(node => node.Text));
-                Assert.NotNull(Node(tree, "demo/root/Pkg/First"));
+                Assert.Equal(new[] { "Pkg" }, Names(project.RootPackage));
+                Assert.Equal(new[] { "Pkg" }, Node(tree, "demo/root").Nodes.Cast<EntityTreeNodeBase>().Select(node => node.Text));
+                Assert.Equal(new[] { "First", "Beta1" }, Node(tree, "demo/root/Pkg").Nodes.Cast<EntityTreeNodeBase>().Select(node => node.Text));
             }
         }
 

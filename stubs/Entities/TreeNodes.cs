@@ -157,7 +157,9 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
             TreeList.BeginUpdate();
             try
             {
-                foreach (EntityTreeNodeBase node in shown) node.Entity = null;
+                // A removed node keeps its element (a drag may still hand it on) but no longer follows it.
+                foreach (EntityTreeNodeBase node in shown)
+                    if (node.entity != null) node.entity.PropertyChanged -= node.Entity_PropertyChanged;
                 Nodes.Clear();
                 foreach (BaseElement child in wanted)
                 {
