@@ -165,11 +165,14 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Core
         /// <summary>Every change of the model makes the open project unsaved.</summary>
         protected internal void Changed(string property)
         {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(property));
+            RaisePropertyChanged(property);
             if (Project != null && !Project.Loading) Project.IsProjectDirty = true;
             for (BaseElement up = Owner; up != null; up = up.Owner)
                 if (up is torneTec.SystemDesk.Entities.Systems.SystemValue system) system.IsSystemValueInSync = false;
         }
+
+        /// <summary>Tells the views of a change that is not a change of the model (it leaves the project saved).</summary>
+        protected void RaisePropertyChanged(string property) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(property));
 
         protected void Set<T>(ref T field, T value, string property)
         {

@@ -47,7 +47,11 @@ namespace torneTec.SystemDesk.Entities.Projects
         public string File
         {
             get => file;
-            set => Set(ref file, string.IsNullOrEmpty(value) ? string.Empty : System.IO.Path.GetFullPath(value), "File");
+            set
+            {
+                file = string.IsNullOrEmpty(value) ? string.Empty : System.IO.Path.GetFullPath(value);
+                RaisePropertyChanged("File");
+            }
         }
 
         public string ProjectFile => File;
