@@ -366,12 +366,12 @@ namespace torneTec.SystemDesk.Components
 				try
 				{
 					new ClosingProjectInfoMessage().Submit().SetAsContext();
+					this.treeView.RpPool.CloseProject(this.treeView.OpenProjectsManager.Active);
 					if (this.treeView.OpenProjectsManager.Active.CheckGetName())
 					{
 						new ClosedProjectInfoMessage(this.treeView.OpenProjectsManager.Active.Name).Submit();
-						MessageForwarder.RemoveContext();
 					}
-					this.treeView.RpPool.CloseProject(this.treeView.OpenProjectsManager.Active);
+					MessageForwarder.RemoveContext();
 					this.treeView.OpenProjectsManager.Active = null;
                     LMCouple.ReleaseAllExceptBaseLicense();
 				}

@@ -31,6 +31,12 @@ namespace ProjectManager.Tests
                 Assert.Same(project.RootPackage, projects.SelectedEntities.Single());
                 Assert.False(projects.SelectInProjectManager("auto/none"));
                 Assert.Same(element, projects.GetElementByGuid(element.Id));
+                int focused = 0;
+                projects.ProjectManagerGotFocus += (sender, e) => focused++;
+                NewProjectTests.TreeOf(test, "Package View").Focus();
+                Assert.Equal(0, focused);
+                NewProjectTests.TreeOf(test, "Project Explorer").Focus();
+                Assert.Equal(1, focused);
 
                 Assert.True(projects.SaveAsByAutomation(project, test.PathOf("copy.sdp"), true));
                 element.Name = "Changed";

@@ -31,6 +31,10 @@ namespace ProjectManager.Tests
                 var grid = test.Host.BarKeeper.Windows.Values.Single(window => window.Name == "Property Inspector").Content.Controls.OfType<PropertyGrid>().Single();
                 Assert.Same(alpha.Entity, grid.SelectedObject);
 
+                ProjectExplorerTests.Drop(tree, ProjectExplorerTests.Node(tree, "demo/root/Group"), new DataObject(DataFormats.Text, "text from elsewhere"));
+                Assert.False(test.Submitted("ErrorMessage"));
+                Assert.Equal(2, group.Elements.Count);
+
                 ProjectExplorerTests.Select(tree, alpha, beta);
                 test.Command("RemoveGuiCommand" + tree.Name).CallPrimaryEventHandler(EventArgs.Empty);
                 Assert.Empty(group.Elements);

@@ -33,11 +33,14 @@ namespace ProjectManager.Tests
         internal static void Click(Control control, string buttonName) =>
             control.Controls.OfType<ToolStrip>().SelectMany(strip => strip.Items.Cast<ToolStripItem>()).Single(item => item.Name == buttonName).PerformClick();
 
-        /// <summary>Drops the selected nodes on a node through the tree's DragDrop handlers.</summary>
-        private static void Drop(TreeList tree, TreeListNode target)
+        /// <summary>Drops the selected nodes, or the given data, on a node through the tree's DragDrop handlers.</summary>
+        internal static void Drop(TreeList tree, TreeListNode target, DataObject data = null)
         {
-            var data = new DataObject();
-            data.SetData("Dragged items", tree.Selection.Cast<EntityTreeNodeBase>().ToArray());
+            if (data == null)
+            {
+                data = new DataObject();
+                data.SetData("Dragged items", tree.Selection.Cast<EntityTreeNodeBase>().ToArray());
+            }
             Point at = Enumerable.Range(0, tree.ClientSize.Height).SelectMany(y => Enumerable.Range(0, tree.ClientSize.Width / 4).Select(x => new Point(4 * x, y)))
                 .First(point => ((ExtendedTreeList)tree).GetNodeAt(point) == target);
             at = tree.PointToScreen(at);

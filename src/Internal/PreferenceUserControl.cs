@@ -55,10 +55,11 @@ namespace torneTec.SystemDesk.Components.Internal
         public override void Initialize()
         {
             //sets the IsChecked-State of the checkbox -> depends on the "HideUpdateAllSystemsMessage"-settings 
+            // The handler is off meanwhile, so loading the stored setting marks nothing modified.
+            checkBoxShowSyncAllWarning.CheckedChanged -= checkBoxShowSyncAllWarning_CheckedChanged;
             checkBoxShowSyncAllWarning.Checked = Settings.Default.HideUpdateAllSystemsMessage;
+            checkBoxShowSyncAllWarning.CheckedChanged += checkBoxShowSyncAllWarning_CheckedChanged;
 
-            // The checkbox is set before the base call, so its CheckedChanged may mark preferences
-            // modified during initialization.
             base.Initialize();
         }
 
@@ -112,8 +113,7 @@ namespace torneTec.SystemDesk.Components.Internal
 
         private void checkBoxShowSyncAllWarning_CheckedChanged(object sender, EventArgs e)
         {
-            // Any toggle, including the programmatic one in Initialize, flags the preferences as
-            // modified.
+            // Any toggle by the user flags the preferences as modified.
             this.preferenceManager.PreferencesModified = true;
         }
 

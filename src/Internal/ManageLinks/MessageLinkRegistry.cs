@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using torneTec.SystemDesk.Entities.EntityFoundation.Core;
 using System.Reflection;
 using System.Windows.Forms;
+using torneTec.SystemDesk.Core;
+using torneTec.SystemDesk.Core.Messages;
 
 namespace torneTec.SystemDesk.Components.Internal.ManageLinks
 {
@@ -101,8 +103,8 @@ namespace torneTec.SystemDesk.Components.Internal.ManageLinks
     }
 
     /// <summary>
-    /// Any exception thrown by the callback is swallowed, so a failing link action never reaches
-    /// the menu click.
+    /// An exception thrown by the callback is reported as an error message and does not reach the
+    /// menu click.
     /// </summary>
     public void Call()
     {
@@ -113,8 +115,9 @@ namespace torneTec.SystemDesk.Components.Internal.ManageLinks
           callBack(entity, linkObject);
         }
       }
-      catch
+      catch (Exception ex)
       {
+        new ErrorMessage(DialogFormat.OK, ex.ToString()) { ModuleName = "ProjectManager" }.Submit();
       }
     }
   }

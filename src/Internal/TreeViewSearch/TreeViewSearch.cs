@@ -269,7 +269,8 @@ namespace torneTec.SystemDesk.Components.Internal.TreeViewSearch
                     ImageList imageList = new ImageList();
                     imageList.ColorDepth = ColorDepth.Depth32Bit;
                     imageList.TransparentColor = System.Drawing.Color.Transparent;
-                    // Set it as our result tree view's imagelist control.
+                    // Set it as our result tree view's imagelist control, in place of the last search's.
+                    resultViewControl.ResultTreeView.ImageList?.Dispose();
                     resultViewControl.ResultTreeView.ImageList = imageList;
                     int imageIndex = 0;
                     string description = string.Empty;
@@ -366,6 +367,8 @@ namespace torneTec.SystemDesk.Components.Internal.TreeViewSearch
                 // reenable button to make sure to be able to show it agains.
                 treeViewControlClass.SearchWithinProjectExplorerToolbarButton.Enabled = true;
             }
+
+            treeViewControlClass.ProjectTreeView.OpenProjectsManager.ProjectClosed -= OpenProjectsManager_ProjectClosed;
 
             // Save the las dialog settings.
             Properties.Settings.Default.PositionX = this.Location.X;

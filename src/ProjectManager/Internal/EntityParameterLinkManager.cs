@@ -244,15 +244,16 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 
     #region private methods
     /// <summary>
-    /// Clears the three entity fields first, so a failed or empty decode never leaves the previous
-    /// message's entity behind. Guid, typeName and visibleQualifiedName are reset only when link
-    /// info is present.
+    /// Clears the three entity fields and the qualified name first, so a failed or empty decode
+    /// never leaves the previous message's entity behind. Guid and typeName are reset only when
+    /// link info is present.
     /// </summary>
     private void DecodeParameterLinkInfo(string linkInfo)
     {
       entity = null;
       entityOwner = null;
       entityFallback = null;
+      visibleQualifiedName = string.Empty;
 
       if (string.IsNullOrEmpty(linkInfo))
       {

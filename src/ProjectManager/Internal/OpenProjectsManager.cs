@@ -953,6 +953,11 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 
             SetCursorBackToDefault();
           }
+          else
+          {
+            OpenProjectWaitCursorEnabled();
+            MessageForwarder.RemoveContext();
+          }
 
           return this.Active;
         }
@@ -1176,6 +1181,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
       // The progress window runs on its own thread because ShowDialog blocks the thread that calls
       // it. The calling thread stays free to load the project while the dialog is shown.
       Thread t = new Thread(new ParameterizedThreadStart(ThreadCallbackForProgressWindow));
+      this.progressWindow = null;
       t.Start(this);
 
       Form appWindow = this.rpBarKeeper.ApplicationWindow.ApplicationMainWindow;
@@ -1196,8 +1202,13 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
         appWindow.Enabled = true;
         // SaveEnd has to come before Join. Join waits until ShowDialog returns on the progress
         // thread, and that only happens once the window is ended, so swapping the two lines would
-        // leave this thread waiting.
-        this.progressWindow.SaveEnd();
+        // leave this thread waiting. A load can end before the progress thread has created its
+        // window: SaveEnd then waits for that window, or for the thread to end without one.
+        while (this.progressWindow == null && t.IsAlive)
+        {
+          Thread.Sleep(10);
+        }
+        this.progressWindow?.SaveEnd();
         this.FocusMainForm();
         t.Join();
         t = null;

@@ -460,8 +460,10 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 			{
 				if (senderTreeView.OptionsSelection.MultiSelect)
 				{
+					// Data dragged in from elsewhere carries no tree nodes and reaches no node.
 					EntityTreeNodeBase[] draggedNodes =
-						(EntityTreeNodeBase[])e.Data.GetData(torneTec.SystemDesk.Components.Properties.Resources.DraggedTreeNodes);
+						(EntityTreeNodeBase[])e.Data.GetData(torneTec.SystemDesk.Components.Properties.Resources.DraggedTreeNodes)
+						?? new EntityTreeNodeBase[0];
 					foreach (EntityTreeNodeBase draggedNode in draggedNodes)
 					{
 						var args = new DragEventArgs(draggedNode.GetDataObject(), e.KeyState, e.X, e.Y,
@@ -1107,7 +1109,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 						// We have elements own outside PackageGroup, use DataObject for marking this
 						data = new DataObject(FromPackageGroup,
 							packageViewControl.TreeView.Selection.OfType<IEntityTreeNode>()
-							.Where(node => ((DataObject)node.ContextObject).GetData(FromPackageGroup) is BaseElement)
+							.Where(node => (node.ContextObject as DataObject)?.GetData(FromPackageGroup) is BaseElement)
 							.Select(node => (BaseElement)((DataObject)node.ContextObject).GetData(FromPackageGroup)).ToArray());
 					}
 

@@ -1979,6 +1979,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 
                 //create a subInitializer with specified properties for the current element
                 INamedEntity namedEntity = result.Element as INamedEntity;
+                pathString = string.Empty;
                 if (namedEntity != null)
                 {
                     pathString = "  [" + namedEntity.VisibleQualifiedName.FullPath + "]";
@@ -2216,12 +2217,12 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
         {
             add
             {
-                this.projectTreeViewControl.TreeView.LostFocus += value;
+                this.projectTreeViewControl.TreeView.GotFocus += value;
             }
 
             remove
             {
-                this.projectTreeViewControl.TreeView.LostFocus -= value;
+                this.projectTreeViewControl.TreeView.GotFocus -= value;
             }
         }
 

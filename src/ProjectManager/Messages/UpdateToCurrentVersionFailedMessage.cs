@@ -4,7 +4,7 @@ using torneTec.SystemDesk.Core.Messages;
 namespace torneTec.SystemDesk.Components.ProjectManager.Messages
 {
     /// <summary>
-    /// Error notice for a failed update to the current version; code 1059, shown with details and
+    /// Error notice for a failed update to the current version; code 1060, shown with details and
     /// without parameters.
     /// </summary>
     internal class UpdateToCurrentVersionFailedMessage : ErrorMessage
@@ -16,8 +16,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             ModuleName = "Project Manager";
             MainModuleNumber = 93;
             SubModuleNumber = 100;
-            // SQLServerErrorMessage also uses 1059, so both classes resolve to the same message.
-            MessageCode = 1059;
+            MessageCode = 1060;
             DialogFormat = DialogFormat.Details;
         }
 

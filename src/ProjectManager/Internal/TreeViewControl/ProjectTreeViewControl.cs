@@ -356,7 +356,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
     private void SortToolStripButtonClick(object sender, EventArgs e)
     {
       // Every SortMessage submitted while this context is active is grouped under it.
-      // RemoveContext at the end closes the context on every path.
+      // Each branch removes the context, the sorting one also when a node throws.
       new Messages.SortMessage(Resources.SortingBegin).Submit().SetAsContext();
 
       // Only selected nodes that implement ISortableTreeNode take part. An empty result reports
@@ -385,15 +385,14 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
           // frozen.
           TreeView.EndUpdate();
           new Messages.SortMessage(Resources.SortingDone).Submit();
+          MessageForwarder.RemoveContext();
         }
       }
       else
       {
         new Messages.SortMessage(Resources.SortingNotPossible).Submit();
+        MessageForwarder.RemoveContext();
       }
-
-      // Both branches end here, so the context set at the top is always removed.
-      MessageForwarder.RemoveContext();
     }
 
     /// <summary>
@@ -490,6 +489,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
       newResultImageList.TransparentColor = Color.Transparent;
 
       findUsagesGuiControl.ResultTreeView.ImageList = newResultImageList;
+      findUsagesGuiControl.Disposed += (sender, e) => newResultImageList.Dispose();
       int imageCounter = 0;
       string visibleQualifiedNameString = string.Empty;
 
@@ -522,6 +522,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
         }
 
         // Only named entities contribute the bracketed path that is appended to the node text.
+        visibleQualifiedNameString = string.Empty;
         if (resultStruct.Element is INamedEntity)
         {
           var foundNode = resultStruct.Element as INamedEntity;
