@@ -20,8 +20,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             DialogFormat = DialogFormat.Details;
             var logFilePath = MessageForwarder.LogFilePath;
             // The path is passed twice: once as visible text, once encoded as a "url" link target.
-            var addParameter = MessageForwarder.EncodeParameterLinkInfo("url", logFilePath);
-            AddParameter(logFilePath, addParameter);
+            var linkInfo = MessageForwarder.EncodeParameterLinkInfo("url", logFilePath);
+            AddParameter(logFilePath, linkInfo);
         }
 
         #endregion
