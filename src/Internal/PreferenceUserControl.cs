@@ -7,6 +7,7 @@ using System.Linq;
 using torneTec.SystemDesk.Components;
 using torneTec.SystemDesk.Components.Internal;
 using torneTec.SystemDesk.Components.Properties;
+using torneTec.SystemDesk.Components.ProjectManager.Internal;
 
 using torneTec.SystemDesk.Libraries.Forms;
 
@@ -89,7 +90,7 @@ namespace torneTec.SystemDesk.Components.Internal
         public override void Help()
         {
             // Nothing happens when no help context can be created.
-            IHelpContext helpContext = HelpManager.CreateHelpContext(93, 100, 100);
+            IHelpContext helpContext = HelpManager.CreateHelpContext(ProjectManagerPart.MainModuleNumber, ProjectManagerPart.SubModuleNumber, 100);
             if (helpContext != null)
             {
                 helpContext.Show();

@@ -1,3 +1,5 @@
+using torneTec.SystemDesk.Components.ProjectManager.Internal;
+
 namespace torneTec.SystemDesk.Components.ProjectManager.Messages
 {
     /// <summary>
@@ -11,11 +13,11 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal AutomationRecoveryErrorMessage()
             : base()
         {
-            // Module numbers 93/100 are shared by all Project Manager messages; only MessageCode
+            // The module numbers are shared by all Project Manager messages; only MessageCode
             // tells them apart.
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1057;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.OKHelp;
         }

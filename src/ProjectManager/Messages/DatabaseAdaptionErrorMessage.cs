@@ -1,5 +1,6 @@
 using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.Core.Messages;
+using torneTec.SystemDesk.Components.ProjectManager.Internal;
 
 namespace torneTec.SystemDesk.Components.ProjectManager.Messages
 {
@@ -14,8 +15,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal DatabaseAdaptionErrorMessage()
         {
             ModuleName = "Project Manager";
-            MainModuleNumber = 93;
-            SubModuleNumber = 100;
+            MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             MessageCode = 1058;
             DialogFormat = DialogFormat.Details;
         }

@@ -1,5 +1,6 @@
 using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.Core.Messages;
+using torneTec.SystemDesk.Components.ProjectManager.Internal;
 
 namespace torneTec.SystemDesk.Components.ProjectManager.Messages
 {
@@ -11,8 +12,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal FindUsagesMessage(string text)
         {
             ModuleName = "Project Manager";
-            MainModuleNumber = 93;
-            SubModuleNumber = 100;
+            MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             MessageCode = 1067;
             DialogFormat = DialogFormat.Details;
             AddParameter(text);

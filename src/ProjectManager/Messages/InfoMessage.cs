@@ -1,4 +1,5 @@
 using System;
+using torneTec.SystemDesk.Components.ProjectManager.Internal;
 
 namespace torneTec.SystemDesk.Components.ProjectManager.Messages
 {
@@ -14,8 +15,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1011;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
             // Supplies the project name as the message parameter.
@@ -35,8 +36,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1025;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
         }
@@ -54,8 +55,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1026;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
         }
@@ -74,8 +75,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         {
             // Same module numbers as the other messages; code 1027 identifies the close failure.
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1027;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
             // The log file path is passed both as plain text and encoded as a url link parameter,
@@ -98,8 +99,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1004;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
         }
@@ -118,8 +119,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         {
             // Code 1012 is the created-project message; the project name is its only parameter.
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1012;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
             this.AddParameter(projectName);
@@ -140,8 +141,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             // Code 1018 carries the same log file path and link parameters as the close failure
             // message.
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1018;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
 
@@ -164,8 +165,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1005;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
         }
@@ -183,8 +184,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1016;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
         }
@@ -203,8 +204,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         {
             // YesNo lets the user stop the deletion; only Yes deletes.
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1066;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.YesNo;
         }
@@ -215,8 +216,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal AbsolutePathNameRequiredErrorMessage() : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1055;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
         }
@@ -227,8 +228,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal FileIsOnNetworkDriveWarningMessage() : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1047;
             // YesNo asks the user whether to go on with a file on a network drive; code 1048 is
             // the variant used when creating.
@@ -241,8 +242,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal FileIsOnNetworkDriveWarningByCreatingMessage() : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1048;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.YesNo;
         }
@@ -253,8 +254,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal FileNotReadableErrorMessage() : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1056;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
         }
@@ -265,8 +266,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal NoStorageOnCDRomErrorMessage() : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1050;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
         }
@@ -278,8 +279,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1049;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
         }
@@ -291,8 +292,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1051;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
         }
@@ -304,8 +305,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1061;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
         }
@@ -321,8 +322,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1010;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
             this.AddParameter(fileName);
@@ -335,8 +336,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1068;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
             this.AddParameter(text);
@@ -355,8 +356,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1003;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
             // Parameters are added in order: the element name first, then the view name.
@@ -377,8 +378,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
             : base()
         {
             this.ModuleName = "Project Manager";
-            this.MainModuleNumber = 93;
-            this.SubModuleNumber = 100;
+            this.MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            this.SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             this.MessageCode = 1013;
             this.DialogFormat = torneTec.SystemDesk.Core.DialogFormat.Ok;
             this.AddParameter(projectName);

@@ -1,5 +1,6 @@
 using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.Core.Messages;
+using torneTec.SystemDesk.Components.ProjectManager.Internal;
 
 namespace torneTec.SystemDesk.Components.ProjectManager.Messages
 {
@@ -13,8 +14,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal ProjectFileIsNotWritableSaveAsQuestionMessage(string fileName)
         {
             ModuleName = "Project Manager";
-            MainModuleNumber = 93;
-            SubModuleNumber = 100;
+            MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             MessageCode = 1052;
             DialogFormat = DialogFormat.YesNoCancel;
             // The file name is the only parameter and fills the first placeholder of the question

@@ -1,6 +1,7 @@
 using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.Core.Messages;
 using torneTec.SystemDesk.Entities.Systems;
+using torneTec.SystemDesk.Components.ProjectManager.Internal;
 
 namespace torneTec.SystemDesk.Components.ProjectManager.Messages
 {
@@ -15,8 +16,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal SynchronizeInfo(string allroundMessage)
         {
             ModuleName = "Project Manager";
-            MainModuleNumber = 93;
-            SubModuleNumber = 100;
+            MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             MessageCode = 1063;
             DialogFormat = DialogFormat.Details;
             AddParameter(allroundMessage);
@@ -28,8 +29,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Messages
         internal SynchronizeInfo(string onlyIfNot, SystemValue systemValue)
         {
             ModuleName = "Project Manager";
-            MainModuleNumber = 93;
-            SubModuleNumber = 100;
+            MainModuleNumber = ProjectManagerPart.MainModuleNumber;
+            SubModuleNumber = ProjectManagerPart.SubModuleNumber;
             MessageCode = 1064;
             DialogFormat = DialogFormat.Details;
             AddParameter(onlyIfNot);
