@@ -26,7 +26,6 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
-    using TreeViewControl;
 
     internal class ProjectTreeView : IProjectTreeView, ISupportContextMenu
     {
@@ -475,9 +474,9 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
         /// </summary>
         private void ProjectTreeView_BeforeDragNode(object sender, BeforeDragNodeEventArgs e)
         {
-            ExtendedTreeList ldTreeView = sender as ExtendedTreeList;
+            ExtendedTreeList senderTreeView = sender as ExtendedTreeList;
             IDragableTreeNode dragableNode = e.Node as IDragableTreeNode;
-            if (dragableNode != null && ldTreeView != null)
+            if (dragableNode != null && senderTreeView != null)
             {
                 DragDropEffects effect = dragableNode.GetDragAction();
                 if (effect != DragDropEffects.None)
@@ -485,17 +484,17 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
                     // the data to drag
                     DataObject dataObject = dragableNode.GetDataObject();
 
-                    if (ldTreeView.OptionsSelection.MultiSelect)
+                    if (senderTreeView.OptionsSelection.MultiSelect)
                     {
                         // add other dragged entity tree nodes
-                        dataObject.SetData(Properties.Resources.DraggedTreeNodes, ldTreeView.Selection.Cast<EntityTreeNodeBase>().ToArray());
+                        dataObject.SetData(Properties.Resources.DraggedTreeNodes, senderTreeView.Selection.Cast<EntityTreeNodeBase>().ToArray());
 
                         // add other dragged entities
-                        var selectionCounter = ldTreeView.Selection.Count;
+                        var selectionCounter = senderTreeView.Selection.Count;
                         var draggedEntities = new IBaseElement[selectionCounter];
                         for (var i = 0; i < selectionCounter; i++)
                         {
-                            draggedEntities[i] = ldTreeView.Selection[i].Tag as IBaseElement;
+                            draggedEntities[i] = senderTreeView.Selection[i].Tag as IBaseElement;
                         }
                         dataObject.SetData(Properties.Resources.DraggedEntities, draggedEntities);
                     }
@@ -802,15 +801,15 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
                     this.projectTreeViewControl.Focus();
 
                     // activate node for one selected node only, don't change the existing node selection!
-                    if (!((TreeListNode)node).Selected && this.projectTreeViewControl.TreeView.OptionsSelection.MultiSelect)
+                    if (!node.Selected && this.projectTreeViewControl.TreeView.OptionsSelection.MultiSelect)
                     {
-                        this.projectTreeViewControl.TreeView.Selection.Set((TreeListNode)node);
+                        this.projectTreeViewControl.TreeView.Selection.Set(node);
                     }
 
                     // but always set the focus!
-                    if (!((TreeListNode)node).Focused)
+                    if (!node.Focused)
                     {
-                        this.projectTreeViewControl.TreeView.SetFocusedNode((TreeListNode)node);
+                        this.projectTreeViewControl.TreeView.SetFocusedNode(node);
                     }
 
                     // opens a context menu for the selected node or selected nodes together if its a multiselection action
@@ -1593,8 +1592,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 
             if (Properties.Settings.Default.HideUpdateAllSystemsMessage == false)
             {
-                DialogResultCode result = DialogResultCode.OK;
-                result = new SynchronizeAllMessage()
+                DialogResultCode result = new SynchronizeAllMessage()
                             .Submit()
                             .SetDefaultButton(DialogResultCode.Abort)
                             .Display()
@@ -1944,7 +1942,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
             findUsagesGuiControl.ResultTreeView.ImageList = imageList;
 
             int counter = 0;
-            string pathString = string.Empty;
+            string pathString;
 
             // add results
             findUsagesGuiControl.ResultTreeView.BeginUpdate();
