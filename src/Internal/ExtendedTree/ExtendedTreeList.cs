@@ -159,7 +159,7 @@ namespace torneTec.SystemDesk.Components.Internal.ExtendedTree
                     {
                         e.Graphics.FillRectangle(backBrush, r);
                     }
-                    using (Brush textBackground = new SolidBrush(e.Appearance.ForeColor))
+                    using (Brush textBrush = new SolidBrush(e.Appearance.ForeColor))
                     {
                         // Text is drawn 1 pixel lower; the offset is undone before the focus
                         // rectangle so it frames the same area as the back colour.

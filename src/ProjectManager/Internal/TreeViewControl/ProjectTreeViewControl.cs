@@ -830,13 +830,13 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
             {
               if (selectedNode != null)
               {
-                int counterX = selectedNode.Location.X;
-                int counterY = selectedNode.Location.Y;
+                int x = selectedNode.Location.X;
+                int y = selectedNode.Location.Y;
 
                 // Return is turned into a left double click (click count 2) at the node's location
                 // and handed to the tree's double-click handler.
-                MouseEventArgs mouseDouleClick = new MouseEventArgs(MouseButtons.Left, 2, counterX, counterY, 0);
-                this.projectTreeView.ProjectTreeView_NodeMouseDoubleClick(this, mouseDouleClick);
+                MouseEventArgs mouseDoubleClick = new MouseEventArgs(MouseButtons.Left, 2, x, y, 0);
+                this.projectTreeView.ProjectTreeView_NodeMouseDoubleClick(this, mouseDoubleClick);
               }
               return;
             }
@@ -900,10 +900,10 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
       {
         EntityTreeNodeBase selectedNode = (EntityTreeNodeBase)TreeView.Selection[0];
 
-        int counterX = selectedNode.Location.X;
-        int counterY = selectedNode.Location.Y;
+        int x = selectedNode.Location.X;
+        int y = selectedNode.Location.Y;
 
-        EntityTreeNodeMouseClickEventArgs eventArgs = new EntityTreeNodeMouseClickEventArgs((EntityTreeNodeBase)TreeView.Selection[0], MouseButtons.Right, 1, counterX, counterY);
+        EntityTreeNodeMouseClickEventArgs eventArgs = new EntityTreeNodeMouseClickEventArgs((EntityTreeNodeBase)TreeView.Selection[0], MouseButtons.Right, 1, x, y);
 
         projectTreeView.OpenContextMenu(eventArgs);
       }
@@ -922,7 +922,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
       {
         if(entity is INamedEntity)
         {
-          INamedEntity namedEntityArg = (INamedEntity)entity as INamedEntity;
+          INamedEntity namedEntityArg = (INamedEntity)entity;
           // Every failure path, whether null, unnamed, without a qualified name or with an empty
           // path, ends with the top-level node focused and selected.
           if (namedEntityArg.CheckGetQualifiedName())
@@ -935,8 +935,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
               {
                 // If the path is not found, the top node is selected and the user is told the
                 // element could not be located.
-                bool selectedNode = this.DrillToTreeNode(visibleQualifiedName);
-                if (selectedNode == false)
+                bool nodeFound = this.DrillToTreeNode(visibleQualifiedName);
+                if (nodeFound == false)
                 {
                   this.FocusAndSelectTopLevelNode();
                   new LocateNotSuccessfullyInfoMessage(namedEntityArg.Name, Resources.ProjectExplorerTitle).Submit().Display();
@@ -998,8 +998,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
             string entryPath = tNode.Path;
             // The node path is normalised to the form of a visible qualified name: forward slashes
             // and "LocalTypes" without a space.
-            entryPath = entryPath.Replace("\\", "/") as string;
-            entryPath = entryPath.Replace("/Local Types", "/LocalTypes") as string;
+            entryPath = entryPath.Replace("\\", "/");
+            entryPath = entryPath.Replace("/Local Types", "/LocalTypes");
 
             // Every " : ..." segment is cut out up to the next slash. For example, "Pkg/Comp :
             // Type/Sub" becomes "Pkg/Comp/Sub", and a trailing "Pkg/Comp : Type" becomes
@@ -1055,8 +1055,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
       {
         if (TreeView.Nodes.Count > 0 && TreeView.Nodes[0] != null)
         {
-          bool selectedNode = this.DrillToTreeNode(pathInTreeView);
-          if (selectedNode == false)
+          bool nodeFound = this.DrillToTreeNode(pathInTreeView);
+          if (nodeFound == false)
           {
             this.FocusAndSelectTopLevelNode();
             new LocateNotSuccessfullyInfoMessage(pathInTreeView, Resources.ProjectExplorerTitle).Submit().Display();
@@ -1087,8 +1087,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
           {
             if (TreeView.Nodes.Count > 0 && TreeView.Nodes[0] != null)
             {
-              bool selectedNode = this.DrillToTreeNodeType(entityPath);
-              if (selectedNode == false)
+              bool nodeFound = this.DrillToTreeNodeType(entityPath);
+              if (nodeFound == false)
               {
                 this.FocusAndSelectTopLevelNode();
                 new LocateNotSuccessfullyInfoMessage(entity.Name, Resources.ProjectExplorerTitle).Submit().Display();
@@ -1154,8 +1154,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
               entryPath = tNode.Path;
             }
 
-            entryPath = entryPath.Replace("\\", "/") as string;
-            entryPath = entryPath.Replace("/Local Types", "/LocalTypes") as string;
+            entryPath = entryPath.Replace("\\", "/");
+            entryPath = entryPath.Replace("/Local Types", "/LocalTypes");
 
             // Unlike DrillTreeForEntity, " : " segments are not stripped here.
             if (path == entryPath && !treeNodeFound)
@@ -1195,8 +1195,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal.TreeViewControl
       {
         if (TreeView.Nodes.Count > 0 && TreeView.Nodes[0] != null)
         {
-          bool selectedNode = DrillToTreeNode(visibleQualifiedName);
-          if (selectedNode == false)
+          bool nodeFound = DrillToTreeNode(visibleQualifiedName);
+          if (nodeFound == false)
           {
             this.FocusAndSelectTopLevelNode();
             // This message is submitted but not displayed. The return value tells the caller
