@@ -423,8 +423,7 @@ namespace torneTec.SystemDesk.Components.Internal.PackageViewControl
                                     // Return is translated into a left double click at the node's
                                     // location so it follows the same open path as the mouse.
                                     int x = nodeSelected.Location.X, y = nodeSelected.Location.Y;
-                                    MouseEventArgs mea;
-                                    mea = new MouseEventArgs(MouseButtons.Left, 2, x, y, 0);
+                                    MouseEventArgs mea = new MouseEventArgs(MouseButtons.Left, 2, x, y, 0);
                                     packageViewClass.PackageView_NodeMouseDoubleClick(this, mea);
                                     return;
                                 }
@@ -536,8 +535,8 @@ namespace torneTec.SystemDesk.Components.Internal.PackageViewControl
                 y = entityTreeNodeBase.Location.Y;
                 // Simulates a single right click at the node's location so the package view opens
                 // the same menu as with the mouse.
-                EntityTreeNodeMouseClickEventArgs emp = new EntityTreeNodeMouseClickEventArgs((EntityTreeNodeBase)TreeView.Selection[0], MouseButtons.Right, 1, x, y);
-                packageViewClass.OpenContextMenu(emp);
+                EntityTreeNodeMouseClickEventArgs eventArgs = new EntityTreeNodeMouseClickEventArgs((EntityTreeNodeBase)TreeView.Selection[0], MouseButtons.Right, 1, x, y);
+                packageViewClass.OpenContextMenu(eventArgs);
             }
         }
 

@@ -915,7 +915,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 					torneTec.SystemDesk.Components.Properties.Resources.DeleteDescription,
 					23,
 					torneTec.SystemDesk.Components.Properties.Resources._032803_16_I0,
-					Keys.RButton | Keys.MButton | Keys.Back | Keys.Space | Keys.Shift
+					Keys.Delete | Keys.Shift
 				);
 				// Enabled state is taken at connection time and refreshed when the context menu is
 				// built.
@@ -933,7 +933,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 					torneTec.SystemDesk.Components.Properties.Resources.RemoveDescription,
 					23,
 					null,
-					Keys.RButton | Keys.MButton | Keys.Back | Keys.Space | Keys.Shift
+					Keys.Delete | Keys.Shift
 				);
 				this.removeGuiCommand.Enabled = CanRemove;
 				this.removeGuiCommand.PrimaryEventHandler += new EventHandler(this.RemoveSelection);
@@ -964,8 +964,8 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 		{
 			// Convert to list first, because we remove items from the tree while iterating
 			List<BaseElement> elements = packageViewControl.TreeView.Selection.OfType<EntityTreeNodeBase>().Where(
-									node => node.CanDelete && ((EntityTreeNodeBase)node).Tag is BaseElement).Select(
-									node => (BaseElement)((TreeListNode)node).Tag).ToList();
+									node => node.CanDelete && node.Tag is BaseElement).Select(
+									node => (BaseElement)node.Tag).ToList();
 
 			foreach (BaseElement element in elements)
 			{
@@ -977,7 +977,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 		{
 			// Convert to list first, because we remove items from the tree while iterating
 			List<IPackageElement> elements = packageViewControl.TreeView.Selection.OfType<EntityTreeNodeBase>()
-															.Where(node => node.Tag is IPackageElement).Select(node => (IPackageElement)((TreeListNode)node).Tag)
+															.Where(node => node.Tag is IPackageElement).Select(node => (IPackageElement)node.Tag)
 															.ToList();
 
 			foreach (IPackageElement element in elements)
