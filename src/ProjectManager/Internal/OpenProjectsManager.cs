@@ -1266,8 +1266,6 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
 
     static void progressWindow_LocationChanged(object sender, EventArgs e)
     {
-      ProgressWindow pw = sender as ProgressWindow;
-      Form parent = pw.Parent as Form;
     }
 
     /// <summary>
@@ -1637,9 +1635,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
         return false;
       }
 
-      bool result = false;
-
-      result = this.SaveAs(this.Active, saveAsProjectFile.FullName, true);
+      bool result = this.SaveAs(this.Active, saveAsProjectFile.FullName, true);
 
       if (result == true)
       {
@@ -1671,7 +1667,6 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
     {
       string projecFileName = string.Empty;
       string projectFilePath = string.Empty;
-      string projectName = string.Empty;
 
       try
       {
@@ -1912,11 +1907,11 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
     /// </summary>
     private void DeleteProjectFolderWithoutProjectSDP(string path, string projectFile)
     {
-      string newPathname = System.IO.Path.GetDirectoryName(path);
+      string projectDirectory = System.IO.Path.GetDirectoryName(path);
 
       if (!File.Exists(path))
       {
-        string oldFolder = System.IO.Path.Combine(newPathname, Path.GetFileNameWithoutExtension(path));
+        string oldFolder = System.IO.Path.Combine(projectDirectory, Path.GetFileNameWithoutExtension(path));
         if (Directory.Exists(oldFolder))
           Directory.Delete(oldFolder, true);
         rpBarKeeper.Menu.MenuItems.RecentProjectsItems.Remove(projectFile);
