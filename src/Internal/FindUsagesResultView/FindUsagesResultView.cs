@@ -126,10 +126,10 @@ namespace torneTec.SystemDesk.Components.Internal.FindUsagesResultView
                 {
                     if (element is INamedEntity)
                     {
-                        INamedEntity element1 = element as INamedEntity;
-                        if (element1 != null && element1.CheckGetQualifiedName() == true)
+                        INamedEntity namedEntity = element as INamedEntity;
+                        if (namedEntity != null && namedEntity.CheckGetQualifiedName() == true)
                         {
-                            string fullQualifiedName = element1.VisibleQualifiedName.FullPath;
+                            string fullQualifiedName = namedEntity.VisibleQualifiedName.FullPath;
                             if (fullQualifiedName != "" && fullQualifiedName.Length > 0)
                             {
                                 // The project tree must have a root node before a path can be

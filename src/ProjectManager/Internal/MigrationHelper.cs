@@ -89,8 +89,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
       {
         if (srMap is SenderReceiverToSignalGroupMappingValue)
         {
-          SystemSignalGroupValue signal = null;
-          signal = srMap.GetSignalAs<SystemSignalGroupValue>();
+          SystemSignalGroupValue signal = srMap.GetSignalAs<SystemSignalGroupValue>();
 
           // attention: we unmap it and map it again. we might better set some internal index without
           // really mapping to the signal. 
