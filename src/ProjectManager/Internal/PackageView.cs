@@ -13,7 +13,6 @@ using torneTec.SystemDesk.Entities.EntityFoundation.Core;
 using torneTec.SystemDesk.Entities.PackageView.TreeNodes;
 using torneTec.SystemDesk.Core;
 using torneTec.SystemDesk.Components.Internal.PackageViewControl;
-using Messages = torneTec.SystemDesk.Core.Messages;
 using torneTec.SystemDesk.Components.Internal.ExtendedTree;
 using torneTec.SystemDesk.Entities.Projects;
 using System.Windows.Forms;
