@@ -1250,7 +1250,6 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
           thiz.progressWindow.StartPosition = FormStartPosition.Manual;
           // Tag holds the location the window started at.
           thiz.progressWindow.Tag = thiz.progressWindow.Location;
-          thiz.progressWindow.LocationChanged += new EventHandler(progressWindow_LocationChanged);
           thiz.progressWindow.TopMost = true;
           thiz.progressWindow.ShowDialog();
         }
@@ -1262,10 +1261,6 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
           thiz.progressWindow.Close();
         }
       }
-    }
-
-    static void progressWindow_LocationChanged(object sender, EventArgs e)
-    {
     }
 
     /// <summary>

@@ -1942,7 +1942,7 @@ namespace torneTec.SystemDesk.Components.ProjectManager.Internal
             findUsagesGuiControl.ResultTreeView.ImageList = imageList;
 
             int counter = 0;
-            string pathString;
+            string pathString = string.Empty;
 
             // add results
             findUsagesGuiControl.ResultTreeView.BeginUpdate();
